@@ -12,6 +12,9 @@ namespace RalnoVia
     class SocketTester
     {
         public static int EESMWINDOWSAGENTPORT;
+        // The address GetHostIPAddress routes towards to find this machine's outgoing address; a run
+        // that must not reach outside sets it to this machine (127.0.0.1).
+        public static string ROUTEPROBEADDRESS = "203.0.113.66";
 
         public static List<string> AllServerAddresses(string machinename, bool onlyIPV4)
         {
@@ -120,7 +123,7 @@ namespace RalnoVia
                 {
                     using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, 0))
                     {
-                        socket.Connect("203.0.113.66", 8888);
+                        socket.Connect(ROUTEPROBEADDRESS, 8888);
 
                         myIP = (socket.LocalEndPoint as IPEndPoint).Address.ToString();
                     }
