@@ -21,32 +21,32 @@ public class ForestSafeDPAPI
     {
         // The entropy buffer is allocated outside the try so the finally block can wipe it on
         // every path.
-        byte[] yDonc = new byte[16];
+        byte[] entropy = new byte[16];
         try
         {
             // Data to protect.
             byte[] originalData = UnicodeEncoding.Unicode.GetBytes(data);
             // These bytes must match Unprotect's exactly, or decryption fails with a
             // CryptographicException.
-            yDonc[0] = Convert.ToByte('E');
-            yDonc[1] = Convert.ToByte('N');
-            yDonc[2] = Convert.ToByte('T');
-            yDonc[3] = Convert.ToByte('R');
-            yDonc[4] = Convert.ToByte('O');
-            yDonc[5] = Convert.ToByte('P');
-            yDonc[6] = Convert.ToByte('Y');
-            yDonc[7] = Convert.ToByte('_');
-            yDonc[8] = Convert.ToByte('P');
-            yDonc[9] = Convert.ToByte('L');
-            yDonc[10] = Convert.ToByte('A');
-            yDonc[11] = Convert.ToByte('C');
-            yDonc[12] = Convert.ToByte('E');
-            yDonc[13] = Convert.ToByte('H');
-            yDonc[14] = Convert.ToByte('L');
-            yDonc[15] = Convert.ToByte('D');
+            entropy[0] = Convert.ToByte('E');
+            entropy[1] = Convert.ToByte('N');
+            entropy[2] = Convert.ToByte('T');
+            entropy[3] = Convert.ToByte('R');
+            entropy[4] = Convert.ToByte('O');
+            entropy[5] = Convert.ToByte('P');
+            entropy[6] = Convert.ToByte('Y');
+            entropy[7] = Convert.ToByte('_');
+            entropy[8] = Convert.ToByte('P');
+            entropy[9] = Convert.ToByte('L');
+            entropy[10] = Convert.ToByte('A');
+            entropy[11] = Convert.ToByte('C');
+            entropy[12] = Convert.ToByte('E');
+            entropy[13] = Convert.ToByte('H');
+            entropy[14] = Convert.ToByte('L');
+            entropy[15] = Convert.ToByte('D');
             // With LocalMachine scope any account on this machine can decrypt the result; with
             // CurrentUser scope only the same user can.
-            return ProtectedData.Protect(originalData, yDonc, ds);
+            return ProtectedData.Protect(originalData, entropy, ds);
         }
         catch (CryptographicException e)
         {
@@ -58,36 +58,36 @@ public class ForestSafeDPAPI
         {
             // This runs after the return value is computed, so the returned cipher is unaffected
             // while the entropy bytes are cleared.
-            for (int i = 0; i < yDonc.Length; i++)
-                yDonc[i] = 0;
+            for (int i = 0; i < entropy.Length; i++)
+                entropy[i] = 0;
         }
     }
     public static byte[] Unprotect(string cipher, DataProtectionScope ds)
     {
-        byte[] yDonc = new byte[16];
+        byte[] entropy = new byte[16];
         try
         {
             // Only CryptographicException is caught, so invalid Base64 throws a FormatException to
             // the caller instead of returning null.
-            byte[] encodedStudentStringAsBytes = Convert.FromBase64String(cipher);
-            yDonc[0] = Convert.ToByte('E');
-            yDonc[1] = Convert.ToByte('N');
-            yDonc[2] = Convert.ToByte('T');
-            yDonc[3] = Convert.ToByte('R');
-            yDonc[4] = Convert.ToByte('O');
-            yDonc[5] = Convert.ToByte('P');
-            yDonc[6] = Convert.ToByte('Y');
-            yDonc[7] = Convert.ToByte('_');
-            yDonc[8] = Convert.ToByte('P');
-            yDonc[9] = Convert.ToByte('L');
-            yDonc[10] = Convert.ToByte('A');
-            yDonc[11] = Convert.ToByte('C');
-            yDonc[12] = Convert.ToByte('E');
-            yDonc[13] = Convert.ToByte('H');
-            yDonc[14] = Convert.ToByte('L');
-            yDonc[15] = Convert.ToByte('D');
+            byte[] cipherBytes = Convert.FromBase64String(cipher);
+            entropy[0] = Convert.ToByte('E');
+            entropy[1] = Convert.ToByte('N');
+            entropy[2] = Convert.ToByte('T');
+            entropy[3] = Convert.ToByte('R');
+            entropy[4] = Convert.ToByte('O');
+            entropy[5] = Convert.ToByte('P');
+            entropy[6] = Convert.ToByte('Y');
+            entropy[7] = Convert.ToByte('_');
+            entropy[8] = Convert.ToByte('P');
+            entropy[9] = Convert.ToByte('L');
+            entropy[10] = Convert.ToByte('A');
+            entropy[11] = Convert.ToByte('C');
+            entropy[12] = Convert.ToByte('E');
+            entropy[13] = Convert.ToByte('H');
+            entropy[14] = Convert.ToByte('L');
+            entropy[15] = Convert.ToByte('D');
             // ds must be the same scope that was used to protect the data.
-            return ProtectedData.Unprotect(encodedStudentStringAsBytes, yDonc, ds);
+            return ProtectedData.Unprotect(cipherBytes, entropy, ds);
         }
         catch (CryptographicException e)
         {
@@ -97,8 +97,8 @@ public class ForestSafeDPAPI
         }
         finally
         {
-            for (int i = 0; i < yDonc.Length; i++)
-                yDonc[i] = 0;
+            for (int i = 0; i < entropy.Length; i++)
+                entropy[i] = 0;
         }
     }
 }

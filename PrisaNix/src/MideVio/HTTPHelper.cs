@@ -14,13 +14,13 @@ namespace MideVio
 {
     class HTTPHelper
     {
-        public static bool OutSideHours(DateTime nowIime, string[] values)
+        public static bool OutSideHours(DateTime nowTime, string[] values)
         {
             DateTime endTime = default(DateTime);
-            return OutSideHoursEndTime(nowIime, values, ref endTime);
+            return OutSideHoursEndTime(nowTime, values, ref endTime);
         }
 
-        public static bool OutSideHoursEndTime(DateTime nowIime, string[] values, ref DateTime endTime)
+        public static bool OutSideHoursEndTime(DateTime nowTime, string[] values, ref DateTime endTime)
         {
             DateTime tryTime = DateTime.Parse(values[7]);
             int iduration = Convert.ToInt32(values[8]);
@@ -28,7 +28,7 @@ namespace MideVio
             if (values[(int)DateTime.Today.DayOfWeek] == "1")
             {
                 endTime = tryTime.AddMinutes(iduration);
-                if (nowIime >= tryTime && nowIime <= endTime)
+                if (nowTime >= tryTime && nowTime <= endTime)
                     return false;
             }
 
@@ -41,7 +41,7 @@ namespace MideVio
             {
                 tryTime = tryTime.AddDays(-1);
                 endTime = tryTime.AddMinutes(iduration);
-                if (nowIime >= tryTime && nowIime <= endTime)
+                if (nowTime >= tryTime && nowTime <= endTime)
                     return false;
             }
 
@@ -76,7 +76,7 @@ namespace MideVio
             ServicePointManager.Expect100Continue = false;
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
 
-            var task = Task.Run(() => taskMP4Port(new Uri(siteUrl), api, path, fsrckey));
+            var task = Task.Run(() => taskMP4Post(new Uri(siteUrl), api, path, fsrckey));
             task.Wait();
             return task.Result;
         }
@@ -225,7 +225,7 @@ namespace MideVio
                 }
             }
         }
-        public static async Task<string> taskMP4Port(Uri uri, string api, string path, int fsrckey)
+        public static async Task<string> taskMP4Post(Uri uri, string api, string path, int fsrckey)
         {
             using (var multipartFormContent = new MultipartFormDataContent())
             {

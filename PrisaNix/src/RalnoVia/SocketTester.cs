@@ -18,7 +18,7 @@ namespace RalnoVia
 
         public static List<string> AllServerAddresses(string machinename, bool onlyIPV4)
         {
-            List<string> a = new List<string>();
+            List<string> addresses = new List<string>();
             IPHostEntry heserver = Dns.GetHostEntry(machinename);
             foreach (IPAddress curAdd in heserver.AddressList)
             {
@@ -28,16 +28,16 @@ namespace RalnoVia
                     {
                         if (!curAdd.IsIPv6SiteLocal)
                         {
-                            a.Add(curAdd.ToString());
+                            addresses.Add(curAdd.ToString());
                         }
                     }
                     else
                     {
-                        a.Add(curAdd.ToString());
+                        addresses.Add(curAdd.ToString());
                     }
                 }
             }
-            return a;
+            return addresses;
         }
 
         public static bool SocketTest(string hostname, int port, int timeout)
@@ -191,21 +191,21 @@ namespace RalnoVia
 
         public static int GetPostgresPort(string postGresConnectionString)
         {
-            int DEFAULT_HUB_PORT = 0;
+            int port = 0;
             string[] words = postGresConnectionString.Split(';');
             foreach (string word in words)
             {
                 if (word.ToLower().StartsWith("port="))
                 {
-                    DEFAULT_HUB_PORT = Convert.ToInt32(word.Substring(5));
+                    port = Convert.ToInt32(word.Substring(5));
                     break;
                 }
             }
-            if (DEFAULT_HUB_PORT == 0)
+            if (port == 0)
             {
                 throw new Exception("Portgres connection string contains no port setting " + postGresConnectionString);
             }
-            return DEFAULT_HUB_PORT;
+            return port;
         }
 
         public static string GetAssemblyVersion(string assembly)

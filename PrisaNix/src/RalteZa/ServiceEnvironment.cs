@@ -13,12 +13,12 @@ namespace RalteZa
     {
         public static string UserDomainName()
         {
-            string SCRIPT_DOS_DOMAIN = Environment.UserDomainName;
+            string result = Environment.UserDomainName;
             if (Environment.UserName.ToUpper() == "SYSTEM")
             {
-                SCRIPT_DOS_DOMAIN = Environment.MachineName;
+                result = Environment.MachineName;
             }
-            return SCRIPT_DOS_DOMAIN;
+            return result;
         }
 
         public static void CanonicalizeDacl(NativeObjectSecurity objectSecurity)

@@ -150,17 +150,17 @@ namespace ZaldaNex
 
             // this adds some salt to the text to be encrypted  
             byte[] saltBytes = GetRandomBytes();
-            byte[] dTypeByte = new byte[saltBytes.Length + baText.Length];
+            byte[] saltedBytes = new byte[saltBytes.Length + baText.Length];
             for (int i = 0; i < saltBytes.Length; i++)
             {
-                dTypeByte[i] = saltBytes[i];
+                saltedBytes[i] = saltBytes[i];
             }
             for (int i = 0; i < baText.Length; i++)
             {
-                dTypeByte[i + saltBytes.Length] = baText[i];
+                saltedBytes[i + saltBytes.Length] = baText[i];
             }
-            dTypeByte = FIPS_Encrypt(dTypeByte, hpwdBytes);
-            return "RklQUw" + Convert.ToBase64String(dTypeByte);
+            saltedBytes = FIPS_Encrypt(saltedBytes, hpwdBytes);
+            return "RklQUw" + Convert.ToBase64String(saltedBytes);
         }
        
         /// <summary>
@@ -178,20 +178,20 @@ namespace ZaldaNex
             return Encoding.UTF8.GetString(Decrypt(text, true));
         }
 
-        public static byte[] Decrypt(string text, bool isByeArray)
+        public static byte[] Decrypt(string text, bool isByteArray)
         {
             byte[] passwordBytes = Encoding.UTF8.GetBytes("PASSWORD_PLACEHOLDER");
             byte[] hpwdBytes = SHA256.Create().ComputeHash(passwordBytes);
 
-            byte[] dTypeByte = text.StartsWith("RklQUw") ? 
+            byte[] saltedBytes = text.StartsWith("RklQUw") ? 
                 FIPS_Decrypt(Convert.FromBase64String(text.Substring(6)), hpwdBytes) : 
                 Rijndael_Decrypt(Convert.FromBase64String(text), hpwdBytes);
 
             int saltLength = GetSaltLength();
-            byte[] decryptedDataByte = new byte[dTypeByte.Length - saltLength];
+            byte[] decryptedDataByte = new byte[saltedBytes.Length - saltLength];
             for (int i = 0; i < decryptedDataByte.Length; i++)
             {
-                decryptedDataByte[i] = dTypeByte[i + saltLength];
+                decryptedDataByte[i] = saltedBytes[i + saltLength];
             }
             return decryptedDataByte;
         }

@@ -35,15 +35,15 @@ namespace ActionAgentPreReqs
                 {
                     throw new Exception("Primary Server IP Address is not set");
                 }
-                int aint = 0;
-                if (!int.TryParse(session["TCPADMINPORT"], out aint))
+                int port = 0;
+                if (!int.TryParse(session["TCPADMINPORT"], out port))
                 {
                     throw new Exception("Management Port is not numeric");
                 }
-                // aint is reused, so after this check it holds the stream port, and that is the
+                // port is reused, so after this check it holds the stream port, and that is the
                 // value handed to Validate; the admin port is only checked for being numeric. For
                 // example, TCPADMINPORT 9000 and TCPSTREAMPORT 8080 passes 8080.
-                if (!int.TryParse(session["TCPSTREAMPORT"], out aint))
+                if (!int.TryParse(session["TCPSTREAMPORT"], out port))
                 {
                     throw new Exception("Http Stream Port is not numeric");
                 }
@@ -55,7 +55,7 @@ namespace ActionAgentPreReqs
                 string aError = "";
                 // Validate reports its reason through aError, which becomes the message shown to
                 // the user.
-                if (!EESMAgentPreReq.Validate(mainserver, aint, ref aError))
+                if (!EESMAgentPreReq.Validate(mainserver, port, ref aError))
                 {
                     throw new Exception(aError);
                 }

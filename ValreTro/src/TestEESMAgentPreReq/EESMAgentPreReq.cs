@@ -38,10 +38,10 @@ namespace TestEESMAgentPreReq {
                         var c = new StringContent(ObriLinDes3Strings.Encrypt(string.Join("|", new string[] { Command, Param })));
                         HTTPHelper.UrlPost(fsServer, UrlPath, c);
                     }                    
-                    catch (Exception riderr) {
+                    catch (Exception postError) {
                         // Only this exact inner message is read as a missing key; any other post
                         // error falls through to true.
-                        if (riderr.InnerException != null && riderr.InnerException.Message.ToString() == "Exit code MethodNotAllowed") {
+                        if (postError.InnerException != null && postError.InnerException.Message.ToString() == "Exit code MethodNotAllowed") {
                             retString = "No SSH Key installed on Primary Server.\n\nPlease create SSH Key.\n\nSee Agent install guide for details.";
                             return false;
                         }                        
