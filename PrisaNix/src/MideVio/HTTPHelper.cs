@@ -123,16 +123,16 @@ namespace MideVio
                 if (ex.InnerException != null)
                     retString = ex.InnerException.Message;
                 retString = "URLPost " + siteUrl + api + " failed: " + retString;
-                return (new NewStruct
+                return new NewStruct
                 {
                     hasError = true
-                });
+                };
             }
-            return (new NewStruct
+            return new NewStruct
             {
                 hasError = false,
                 jsonResult = retString
-            });
+            };
         }
 
         internal static bool UrlPost(string siteUrl, string api, StringContent content, out string retString)
@@ -205,7 +205,7 @@ namespace MideVio
 
         internal static string FindTagValueByKey(XmlDocument xmlDocument, string key)
         {
-            XmlNodeList resultList = (xmlDocument).GetElementsByTagName(key);
+            XmlNodeList resultList = xmlDocument.GetElementsByTagName(key);
             if (resultList == null || resultList.Count == 0)
                 throw new Exception("FindTagValueByKey " + key + " not found");
             return resultList[0].InnerText;

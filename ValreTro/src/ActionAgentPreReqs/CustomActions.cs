@@ -30,7 +30,7 @@ namespace ActionAgentPreReqs
                 }
                 if (Environment.UserDomainName == "HUB") PreReqFunctions.Logger(DateTime.Now.ToString() + " Custom Action AgentPreReqs = " + session["SERVER1"]);
 
-                string mainserver = session["SERVER1"].ToString();
+                string mainserver = session["SERVER1"];
                 if (mainserver.Length == 0 )
                 {
                     throw new Exception("Primary Server IP Address is not set");
@@ -50,8 +50,8 @@ namespace ActionAgentPreReqs
 
                 // These are read only after the checks, so an error thrown earlier shows a caption
                 // of just " Setup".
-                productName = session["ProductName"].ToString();
-                productversion = session["ProductVersion"].ToString();
+                productName = session["ProductName"];
+                productversion = session["ProductVersion"];
                 string aError = "";
                 // Validate reports its reason through aError, which becomes the message shown to
                 // the user.

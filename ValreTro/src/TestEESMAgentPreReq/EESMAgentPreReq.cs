@@ -41,7 +41,7 @@ namespace TestEESMAgentPreReq {
                     catch (Exception postError) {
                         // Only this exact inner message is read as a missing key; any other post
                         // error falls through to true.
-                        if (postError.InnerException != null && postError.InnerException.Message.ToString() == "Exit code MethodNotAllowed") {
+                        if (postError.InnerException != null && postError.InnerException.Message == "Exit code MethodNotAllowed") {
                             retString = "No SSH Key installed on Primary Server.\n\nPlease create SSH Key.\n\nSee Agent install guide for details.";
                             return false;
                         }                        
