@@ -116,7 +116,7 @@ namespace ValsaNix
             string[] Level = new string[] { "ERROR  ", "NORMAL ", "VERBOSE", "PROLIX "};
             if (isConsoleRunning)
             {
-                if (loglevelIn != 3) // not console output if prolix
+                if (loglevelIn != (int)LogLevel.Prolix) // not console output if prolix
                 {
                     Console.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + Level[loglevelIn] + " " + method + " " + msg);
                 }
