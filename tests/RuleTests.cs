@@ -9,7 +9,7 @@ using ZaldaNex;
 
 namespace Tests
 {
-    // The rules under the jobs: the message encryption and its helpers, DPAPI and the DACL order.
+    // The rules the custom actions rest on: the message encryption and its helpers, DPAPI and the DACL order.
     public class RuleTests
     {
         [Fact]
